@@ -53,7 +53,7 @@ public class ShopSet : MonoBehaviour {
 				LockedObject.SetActive(false);
 				Selected.enabled = true;
 				
-				PlayerPrefs.SetInt("selectedColor",numberOfBallColor);
+				PlayerPrefs.SetInt("selectedSprite",numberOfBallColor);
 
 			}
 			else {
