@@ -127,6 +127,7 @@ public static class Scenes
         ParticleWaitTest waitTest = Make("ParticleWaitTest", scene.transform).AddComponent<ParticleWaitTest>();
         waitTest.particlesPoolName = "Particles";
         waitTest.particleSystemPrefab = Make("Smoke", prefabs).AddComponent<ParticleSystem>();
+        waitTest.particleSystemPrefab.duration = 2.5f;
         waitTest.particleSystemPrefab.gameObject.AddComponent<OnSpawnedExample>();
         scene.SetActive(true);
     }
