@@ -84,15 +84,17 @@ public static class Host
         return true;
     }
 
-    /// <summary>What a button's click calls: a public method with no argument or one whole number.</summary>
+    /// <summary>What a button's click calls: a public method with no argument or one whole number.
+    /// An exception it throws is logged, as the player does.</summary>
     static bool Click(object target, string method, string argument)
     {
         MethodInfo info = target.GetType().GetMethod(method, BindingFlags.Public | BindingFlags.Instance | BindingFlags.DeclaredOnly);
         if (info == null || info.ReturnType != typeof(void)) return false;
         ParameterInfo[] parameters = info.GetParameters();
-        if (argument == null && parameters.Length == 0) { info.Invoke(target, null); return true; }
-        if (argument == null || parameters.Length != 1 || parameters[0].ParameterType != typeof(int) || !int.TryParse(argument, out int value)) return false;
-        info.Invoke(target, new object[] { value });
+        int value = 0;
+        if (argument == null ? parameters.Length != 0 : parameters.Length != 1 || parameters[0].ParameterType != typeof(int) || !int.TryParse(argument, out value)) return false;
+        try { info.Invoke(target, argument == null ? null : new object[] { value }); }
+        catch (TargetInvocationException e) { Debug.Log(e.InnerException); }
         return true;
     }
 

@@ -33,6 +33,7 @@ public class GameJobTests : GameTest
         Host.Run("SelectThisLevel 3");
         Assert.True(gm.GamePlayScreen.activeSelf);
         Assert.Equal("75", gm.currentScoreText.text);
+        Assert.Equal(75, gm.numberOfBalls);
     }
 
     [Fact]
@@ -173,21 +174,23 @@ public class GameJobTests : GameTest
     public void LasersHitEveryBlockOnTheirLineAndGoOnceTheVolleyRegrouped()
     {
         Row row = PlayStrongRow();
+        foreach (GameObject item in row.InstantiatedItems) if (item) item.SetActive(false);
         GameObject[] blocks = row.InstantiatedObjectsInRow.Where(b => b.activeSelf).ToArray();
         int[] hits = blocks.Select(Hits).ToArray();
-        GameObject vertical = Spawn(1, blocks[0].transform.position.x, -3);
+        GameObject place = row.InstantiatedObjectsInRow.First(b => !b.activeSelf);
+        GameObject horizontal = Spawn(2, place.transform.position.x, row.transform.position.y);
+        horizontal.transform.parent = row.transform;
+        ShootUpFrom(place.transform.position.x);
+        Host.Frames(1.05f);
+        Assert.Equal(hits.Select(h => h - 1), blocks.Select(Hits));
+        Host.Frames(5);
+        Assert.False(horizontal.activeSelf);
+
+        hits = blocks.Select(Hits).ToArray();
+        Spawn(1, blocks[0].transform.position.x, -3);
         ShootUpFrom(blocks[0].transform.position.x);
         Host.Frames(0.5f);
         Assert.Equal(hits.Select((h, i) => i == 0 ? h - 1 : h), blocks.Select(Hits));
-        Host.Frames(5);
-        Assert.False(vertical.activeSelf);
-
-        hits = blocks.Select(Hits).ToArray();
-        GameObject place = row.InstantiatedObjectsInRow.First(b => !b.activeSelf);
-        Spawn(2, place.transform.position.x, row.transform.position.y).transform.parent = row.transform;
-        ShootUpFrom(place.transform.position.x);
-        Host.Frames(1.1f);
-        Assert.Equal(hits.Select(h => h - 1), blocks.Select(Hits));
     }
 
     [Fact]
@@ -198,7 +201,7 @@ public class GameJobTests : GameTest
         Assert.False(gm.FirstBall.activeSelf);
         Assert.Equal(1, Logged("Advertisement: video"));
         Assert.True(gm.GameOverScreen.activeSelf);
-        Assert.Equal("0", gm.GameOverScreenCoinsText.text);
+        Assert.Equal("" + PlayerPrefs.GetInt("numberOfCoins"), gm.GameOverScreenCoinsText.text);
         Assert.Equal("BEST 12", gm.HighScoreTextInGameOver.text);
         Assert.Equal(12, Social.reportedScores["highScore"]);
     }

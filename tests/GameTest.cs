@@ -71,17 +71,18 @@ public abstract class GameTest : IDisposable
         Engine.Step(Host.FrameTime);
     }
 
-    /// <summary>A volley, then turns ended without one until the first row reaches the tank.</summary>
+    /// <summary>Turns ended without a volley until the first row is one step above the tank,
+    /// then a volley up a place that row left empty, whose return brings the row down.</summary>
     protected static void PlayUntilGameOver()
     {
         Play();
-        Host.Drag(0, -300);
-        Host.Frames(6);
-        while (!gm.isDead && gm.currentScore < 20)
+        while (gm.currentScore < gm.yPositions.Length - 1)
         {
             gm.IncreaseScore();
             Host.Frames(0.3f);
         }
+        ShootUpFrom(gm.InstantiatedRowPrefabs[0].GetComponent<Row>().InstantiatedObjectsInRow.First(b => !b.activeSelf).transform.position.x);
+        Host.Frames(8);
     }
 
     protected int Logged(string text) { return log.ToString().Split('\n').Count(line => line.Contains(text)); }
