@@ -45,7 +45,7 @@ namespace UnityEngine
             clone.name = source.name + "(Clone)";
             clone.transform.position = position;
             clone.transform.rotation = rotation;
-            Engine.Activated(clone);
+            if (clone.active) Engine.Activated(clone);
             return (T)map[original];
         }
 

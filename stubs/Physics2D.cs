@@ -61,6 +61,7 @@ namespace UnityEngine
             var touching = new HashSet<(Collider2D, Collider2D)>();
             foreach (Rigidbody2D body in bodies)
             {
+                var own = body.GetComponent<Collider2D>();
                 Vector2 move = body.isKinematic ? Vector2.zero : body.velocity * deltaTime;
                 int steps = System.Math.Max(1, (int)System.MathF.Ceiling(move.magnitude / MaxStep));
                 for (int s = 0; s < steps; s++)
@@ -68,7 +69,6 @@ namespace UnityEngine
                     body.transform.position += (Vector3)(body.velocity * (body.isKinematic ? 0 : deltaTime / steps));
                     foreach (Collider2D other in others)
                     {
-                        var own = body.GetComponent<Collider2D>();
                         if (!Live(own) || !Live(other) || !Touch(body, own, other)) continue;
                         if (touching.Add((own, other)) && !contacts.Contains((own, other))) Tell(own, other);
                     }

@@ -137,9 +137,7 @@ public class GameJobTests : GameTest
         gm.numberOfBalls = 1;
         for (int i = 0; i < 10; i++)
         {
-            gm.InstantiateAtInitialPosition();
-            Engine.Step(Host.FrameTime);
-            Row row = gm.InstantiatedRowPrefabs[i].GetComponent<Row>();
+            Row row = NewRow(i);
             GameObject[] hidden = row.InstantiatedObjectsInRow.Where(b => !b.activeSelf).ToArray();
             GameObject[] items = row.InstantiatedItems.Where(item => item != null).ToArray();
             Assert.Equal(7, row.InstantiatedObjectsInRow.Count(b => b != null));

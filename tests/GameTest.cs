@@ -50,6 +50,14 @@ public abstract class GameTest : IDisposable
         return gm.InstantiatedRowPrefabs[0].GetComponent<Row>();
     }
 
+    /// <summary>Row i, as the game makes it at the start of a turn.</summary>
+    protected static Row NewRow(int i)
+    {
+        gm.InstantiateAtInitialPosition();
+        Engine.Step(Host.FrameTime);
+        return gm.InstantiatedRowPrefabs[i].GetComponent<Row>();
+    }
+
     protected static int Hits(GameObject block) { return int.Parse(block.GetComponent<Row>().NumberText.text); }
 
     protected static GameObject Spawn(int item, float x, float y)

@@ -68,12 +68,7 @@ public class RuleTests : GameTest
         Host.LoadGame();
         gm.currentScore = 2;
         gm.numberOfBalls = 2;
-        for (int i = 0; i < 10; i++)
-        {
-            gm.InstantiateAtInitialPosition();
-            Engine.Step(Host.FrameTime);
-            Assert.All(gm.InstantiatedRowPrefabs[i].GetComponent<Row>().InstantiatedItems, Assert.Null);
-        }
+        for (int i = 0; i < 10; i++) Assert.All(NewRow(i).InstantiatedItems, Assert.Null);
     }
 
     [Fact]
