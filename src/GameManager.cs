@@ -757,8 +757,9 @@ public class GameManager : MonoBehaviour
 
     /// <summary>
     /// Reward callback for the second chance. It hides the row that reached the tank, re-enables
-    /// the first ball and lets it be dragged again: hiding the ball at game over stopped the return
-    /// that would have allowed it. The button is then hidden so the chance is given once per game over.
+    /// the first ball and lets it be dragged again, since hiding the ball at game over stopped the
+    /// return that would have allowed it. The button is then hidden so the chance is given once per
+    /// game over.
     /// </summary>
     public void ChanceGranted()
     {
