@@ -11,7 +11,7 @@ namespace UnityEngine
 {
     public static class Engine
     {
-        internal class Routine { public MonoBehaviour owner; public IEnumerator routine; public int resumeFrame; public float resumeAt; public bool stopped; }
+        internal class Routine { public MonoBehaviour owner; public IEnumerator routine; public int resumeFrame, order; public float resumeAt; public bool stopped; }
         internal class Invocation { public MonoBehaviour owner; public string method; public float due, repeat; public bool cancelled; }
 
         internal static readonly List<GameObject> objects = new List<GameObject>();
@@ -19,7 +19,7 @@ namespace UnityEngine
         internal static readonly List<Routine> routines = new List<Routine>();
         internal static readonly List<Invocation> invokes = new List<Invocation>();
         static readonly Dictionary<(System.Type, string), MethodInfo> methods = new Dictionary<(System.Type, string), MethodInfo>();
-        static int frame;
+        static int frame, yields;
 
         /// <summary>Ends every object of the scene and starts time afresh, as a new run of the player.</summary>
         public static void Clear()
@@ -33,7 +33,7 @@ namespace UnityEngine
         }
 
         /// <summary>One frame of <paramref name="seconds"/>: pending Starts, physics, Updates,
-        /// coroutines and invokes, then destroys and a pending scene load.</summary>
+        /// coroutines (in the order they yielded) and invokes, then destroys and a pending scene load.</summary>
         public static void Step(float seconds)
         {
             frame++;
@@ -47,6 +47,7 @@ namespace UnityEngine
             }
             Physics2D.Step(Time.deltaTime);
             foreach (MonoBehaviour mb in Running()) if (mb.started && mb.gameObject.activeInHierarchy) Call(mb, "Update");
+            routines.Sort((a, b) => a.order.CompareTo(b.order));
             foreach (Routine r in routines.ToArray())
                 if (!r.stopped && frame >= r.resumeFrame && Time.time >= r.resumeAt) Advance(r);
             routines.RemoveAll(r => r.stopped);
@@ -139,6 +140,7 @@ namespace UnityEngine
                 if (!r.routine.MoveNext()) { r.stopped = true; return; }
             }
             catch (System.Exception e) { r.stopped = true; Debug.Log(e); return; }
+            r.order = ++yields;
             r.resumeFrame = frame + 1;
             r.resumeAt = r.routine.Current is WaitForSeconds wait ? Time.time + wait.seconds : 0;
         }
