@@ -49,8 +49,8 @@ namespace UnityEngine
             foreach (MonoBehaviour mb in Running()) if (mb.started && mb.gameObject.activeInHierarchy) Call(mb, "Update");
             routines.Sort((a, b) => a.order.CompareTo(b.order));
             foreach (Routine r in routines.ToArray())
-                if (!r.stopped && frame >= r.resumeFrame && Time.time >= r.resumeAt) Advance(r);
-            routines.RemoveAll(r => r.stopped);
+                if (!r.stopped && !r.owner.destroyed && frame >= r.resumeFrame && Time.time >= r.resumeAt) Advance(r);
+            routines.RemoveAll(r => r.stopped || r.owner.destroyed);
             foreach (Invocation i in invokes.ToArray())
             {
                 if (i.cancelled || i.due > Time.time) continue;
@@ -94,16 +94,11 @@ namespace UnityEngine
         {
             if (o.destroyed) return;
             o.destroyed = true;
-            if (o is Component c) { c.gameObject.components.Remove(c); StopRoutines(r => r.owner == c); return; }
+            if (o is Component c) { c.gameObject.components.Remove(c); return; }
             var go = (GameObject)o;
             go.transform.parent = null;
             foreach (Transform child in go.transform.children.ToArray()) Remove(child.gameObject);
-            foreach (Component part in go.components)
-            {
-                part.destroyed = true;
-                StopRoutines(r => r.owner == part);
-                foreach (Invocation i in invokes) if (i.owner == part) i.cancelled = true;
-            }
+            foreach (Component part in go.components) part.destroyed = true;
         }
 
         /// <summary>The object has become active in the hierarchy: its components and those of its
