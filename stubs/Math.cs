@@ -14,7 +14,7 @@ namespace UnityEngine
         public static Vector2 operator /(Vector2 a, float d) { return new Vector2(a.x / d, a.y / d); }
         public static implicit operator Vector3(Vector2 v) { return new Vector3(v.x, v.y, 0); }
         public static implicit operator Vector2(Vector3 v) { return new Vector2(v.x, v.y); }
-        public override string ToString() { return string.Format("({0:0.##}, {1:0.##})", x + 0f == 0 ? 0 : x, y + 0f == 0 ? 0 : y); }
+        public override string ToString() { return string.Format("({0:0.##}, {1:0.##})", System.MathF.Round(x, 2) + 0f, System.MathF.Round(y, 2) + 0f); }
     }
 
     public struct Vector3
@@ -42,7 +42,7 @@ namespace UnityEngine
             return current + toTarget / distance * maxDistanceDelta;
         }
 
-        public override string ToString() { return string.Format("({0:0.##}, {1:0.##})", x + 0f == 0 ? 0 : x, y + 0f == 0 ? 0 : y); }
+        public override string ToString() { return string.Format("({0:0.##}, {1:0.##})", System.MathF.Round(x, 2) + 0f, System.MathF.Round(y, 2) + 0f); }
     }
 
     /// <summary>A rotation about z only: the game is flat and nothing renders it.</summary>
