@@ -716,18 +716,17 @@ public class GameManager : MonoBehaviour
 
             for (int i = 0; i < PathInArrow.Length; i++)
             {
-                // Scale grows from the current scale each call, so repeated calls at a nonzero
-                // value keep enlarging the dots.
-                PathInArrow[i].transform.localScale = Vector3.one * 0.3f + (PathInArrow[i].transform.localScale * value);
+                // Dots grow with the drag, from 0.3 to 0.9.
+                PathInArrow[i].transform.localScale = Vector3.one * 0.3f + (Vector3.one * value);
             }
         }
     }
     // Update is called once per frame
     void Update()
     {
-        // GetKey fires every frame the key is held, so the scene can be reloaded on several frames
-        // in a row.
-        if (Input.GetKey(KeyCode.Escape))
+        // GetKeyDown fires once per press, so a held key reloads once and does not then quit from
+        // the menu it reloaded to.
+        if (Input.GetKeyDown(KeyCode.Escape))
         {
             if (MainMenu.activeInHierarchy)
             {
@@ -740,7 +739,7 @@ public class GameManager : MonoBehaviour
 
         }
 
-        if (Input.GetKey(KeyCode.R))
+        if (Input.GetKeyDown(KeyCode.R))
         {
             ReloadLevel();
         }
@@ -816,12 +815,16 @@ public class GameManager : MonoBehaviour
             AudioListener.volume = 1;
             SoundButton.sprite = SoundOn;
             SoundButton1.sprite = SoundOn;
+            SoundButton.color = SoundButton1.color = Color.white;
+            MusicOffLineObj.enabled = MusicOffLineObj1.enabled = false;
         }
         else if (AudioListener.volume == 1)
         {
             AudioListener.volume = 0;
             SoundButton.sprite = SoundOff;
             SoundButton1.sprite = SoundOff; ;
+            SoundButton.color = SoundButton1.color = Color.grey;
+            MusicOffLineObj.enabled = MusicOffLineObj1.enabled = true;
 
         }
     }

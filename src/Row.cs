@@ -263,8 +263,9 @@ public class Row : MonoBehaviour {
 		tempCount=0;
 		if(type == RowType.Instantiate) {
 			for(int i =0; i <InstantiatedObjectsInRow.Length;i++) {
-				// Only blocks still active count. Items are not counted.
-				if(InstantiatedObjectsInRow[i] != null && InstantiatedObjectsInRow[i].activeInHierarchy == true) {
+				// Only blocks still active with hits left count, so a block breaking now does not. Items
+				// are not counted.
+				if(InstantiatedObjectsInRow[i] != null && InstantiatedObjectsInRow[i].activeInHierarchy == true && InstantiatedObjectsInRow[i].GetComponent<Row>().HitsLeft > 0) {
 					tempCount ++;
 				}
 			}

@@ -68,8 +68,8 @@ public class ShopSet : MonoBehaviour {
 	public void ScaleLock(float value) {
 		print (value);
 		targetScaleValue = value;
-		StopCoroutine(ScaleObject());
-		StartCoroutine(ScaleObject());
+		StopCoroutine("ScaleObject");
+		StartCoroutine("ScaleObject");
 	}
 	IEnumerator ScaleObject () {
 		// At 8 units per second, going from 1 to 1.2 takes about 0.025 s. Arrival is tested with

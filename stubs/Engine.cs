@@ -11,7 +11,7 @@ namespace UnityEngine
 {
     public static class Engine
     {
-        internal class Routine { public MonoBehaviour owner; public IEnumerator routine; public int resumeFrame, order; public float resumeAt; public bool stopped; }
+        internal class Routine { public MonoBehaviour owner; public IEnumerator routine; public string name; public int resumeFrame, order; public float resumeAt; public bool stopped; }
         internal class Invocation { public MonoBehaviour owner; public string method; public float due, repeat; public bool cancelled; }
 
         internal static readonly List<GameObject> objects = new List<GameObject>();
@@ -116,9 +116,9 @@ namespace UnityEngine
             foreach (Transform child in go.transform.children.ToArray()) Deactivated(child.gameObject);
         }
 
-        internal static void StartRoutine(MonoBehaviour owner, IEnumerator routine)
+        internal static void StartRoutine(MonoBehaviour owner, IEnumerator routine, string name = null)
         {
-            var r = new Routine { owner = owner, routine = routine };
+            var r = new Routine { owner = owner, routine = routine, name = name };
             routines.Add(r);
             Advance(r);
         }
@@ -185,15 +185,16 @@ namespace UnityEngine
         public static Vector3 mousePosition;
         public static bool mouseButton;
         public static readonly HashSet<KeyCode> keys = new HashSet<KeyCode>();
+        static readonly HashSet<KeyCode> keysLastFrame = new HashSet<KeyCode>();
         static bool mouseButtonLastFrame;
 
         public static bool GetMouseButtonDown(int button) { return mouseButton && !mouseButtonLastFrame; }
         public static bool GetMouseButton(int button) { return mouseButton; }
         public static bool GetMouseButtonUp(int button) { return !mouseButton && mouseButtonLastFrame; }
-        public static bool GetKey(KeyCode key) { return keys.Contains(key); }
+        public static bool GetKeyDown(KeyCode key) { return keys.Contains(key) && !keysLastFrame.Contains(key); }
 
-        internal static void EndFrame() { mouseButtonLastFrame = mouseButton; }
-        internal static void Release() { mouseButton = mouseButtonLastFrame = false; keys.Clear(); }
+        internal static void EndFrame() { mouseButtonLastFrame = mouseButton; keysLastFrame.Clear(); keysLastFrame.UnionWith(keys); }
+        internal static void Release() { mouseButton = mouseButtonLastFrame = false; keys.Clear(); keysLastFrame.Clear(); }
     }
 
     /// <summary>Kept in playerprefs.txt in the working folder, or the file UNITY_PLAYERPREFS names,

@@ -158,6 +158,8 @@ namespace UnityEngine
 
         public void StartCoroutine(IEnumerator routine) { Engine.StartRoutine(this, routine); }
         public void StopCoroutine(IEnumerator routine) { Engine.StopRoutines(r => r.routine == routine); }
+        public void StartCoroutine(string methodName) { Engine.StartRoutine(this, (IEnumerator)Engine.Call(this, methodName), methodName); }
+        public void StopCoroutine(string methodName) { Engine.StopRoutines(r => r.owner == this && r.name == methodName); }
         public void StopAllCoroutines() { Engine.StopRoutines(r => r.owner == this); }
 
         public void Invoke(string methodName, float time) { InvokeRepeating(methodName, time, -1); }
