@@ -106,7 +106,7 @@ public class GameJobTests : GameTest
         Assert.True(block.GetComponent<Row>().particle.gameObject.activeSelf);
         Assert.True(block.transform.localScale.x < 1);
         Host.Frames(1);
-        Assert.True(block == null || !block.activeSelf);
+        Assert.False(block.activeSelf);
         foreach (Row other in row.InstantiatedObjectsInRow.Where(b => b.activeSelf).Select(b => b.GetComponent<Row>()).ToArray())
             for (int i = Hits(other.gameObject); i > 0; i--) other.DecrementHits();
         Engine.Step(Host.FrameTime);
@@ -116,13 +116,13 @@ public class GameJobTests : GameTest
     [Fact]
     public void LandedVolleyRegroupsWhereTheFirstLandedAndTheNextTurnComes()
     {
-        GameObject firstRow = PlayStrongRow().gameObject;
-        foreach (Transform child in firstRow.transform) if (child.GetComponent<Break>() != null) child.gameObject.SetActive(false);
+        Play();
         gm.IncreaseBallCount();
+        GameObject firstRow = gm.InstantiatedRowPrefabs[0];
         Host.Drag(150, -300);
         Host.Frames(8);
-        Assert.Equal(21, gm.currentScore);
-        Assert.Equal(21, PlayerPrefs.GetInt("highScore"));
+        Assert.Equal(2, gm.currentScore);
+        Assert.Equal(2, PlayerPrefs.GetInt("highScore"));
         Assert.Same(gm.FirstBall, Object.FindObjectsOfType<Ball>().Single().gameObject);
         Assert.Equal(new Vector3(gm.FirstBall.transform.position.x, -6.8f, 0), gm.FirstBall.transform.position);
         Assert.Equal(gm.FirstBall.transform.position.x, gm.TankObject.transform.position.x);
