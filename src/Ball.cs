@@ -32,7 +32,7 @@ public class Ball : MonoBehaviour {
 		if (GameManager.instance.FirstBall == this.gameObject)
 		 {
 			GameManager.instance.canDragAndRelease = true;
-			GameManager.instance.OnlyNumberOfTextUsed.gameObject.SetActive(true); 
+			GameManager.instance.OnlyNumberOfTextUsed.SetActive(true); 
 		 }
 	}
 

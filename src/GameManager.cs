@@ -329,8 +329,7 @@ public class GameManager : MonoBehaviour
                     }
                 }
             }
-            GameObject temp = Instantiate(instance.BallPrefab, startPositionForBallPrefab, Quaternion.identity) as GameObject;
-            instance.InstantiatedBallsInDragAndRelease[tempNumberOfBalls] = temp.gameObject;
+            instance.InstantiatedBallsInDragAndRelease[tempNumberOfBalls] = Instantiate(instance.BallPrefab, startPositionForBallPrefab, Quaternion.identity);
             instance.InstantiatedBallsInDragAndRelease[tempNumberOfBalls].GetComponent<Ball>().ApplyForce(dir);
             instance.InstantiatedBallsInDragAndRelease[tempNumberOfBalls].GetComponent<Ball>().PositionInArray = tempNumberOfBalls;
             tempNumberOfBalls -= 1;
@@ -366,10 +365,9 @@ public class GameManager : MonoBehaviour
         canDeletePowerUpsNow = false;
         // The first ball persists between launches; it becomes slot 0 of
         // InstantiatedBallsInDragAndRelease on each launch.
-        GameObject temp = Instantiate(BallPrefab, Vector3.up * -6.8f, Quaternion.identity) as GameObject;
-        FirstBall = temp.gameObject;
+        FirstBall = Instantiate(BallPrefab, Vector3.up * -6.8f, Quaternion.identity);
         FirstBall.GetComponent<Ball>().isFirstBall = true;
-        OnlyNumberOfTextUsed = Instantiate(NumberOfTextPrefab, Vector3.zero, Quaternion.identity) as GameObject;
+        OnlyNumberOfTextUsed = Instantiate(NumberOfTextPrefab, Vector3.zero, Quaternion.identity);
         OnlyNumberOfTextUsed.transform.parent = FirstBall.transform;
         OnlyNumberOfTextUsed.transform.localPosition = new Vector3(-0.3f, 0.9f, 0);
 
@@ -425,7 +423,7 @@ public class GameManager : MonoBehaviour
     /// </summary>
     public void InstantiateAtInitialPosition()
     {
-        InstantiatedRowPrefabs[numberOfInstantiatedRowPrefabs] = Instantiate(RowPrefab, InitialPosition, Quaternion.identity) as GameObject;
+        InstantiatedRowPrefabs[numberOfInstantiatedRowPrefabs] = Instantiate(RowPrefab, InitialPosition, Quaternion.identity);
         InstantiatedRowPrefabs[numberOfInstantiatedRowPrefabs].name += " : " + numberOfInstantiatedRowPrefabs;
         numberOfInstantiatedRowPrefabs += 1;
         if (numberOfInstantiatedRowPrefabs == InstantiatedRowPrefabs.Length) { numberOfInstantiatedRowPrefabs = 0; }

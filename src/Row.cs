@@ -132,10 +132,10 @@ public class Row : MonoBehaviour {
 			// Half the time (roll 5–9) the first prefab is used. Otherwise any prefab may be used,
 			// including the first.
 			if(Random.Range(0,10) > 4){
-				InstantiatedObjectsInRow[i] = Instantiate(ObjectsInRow[0], Positions[i].transform.position, Quaternion.identity) as GameObject;
+				InstantiatedObjectsInRow[i] = Instantiate(ObjectsInRow[0], Positions[i].transform.position, Quaternion.identity);
 			}
 			else {
-				InstantiatedObjectsInRow[i] = Instantiate(ObjectsInRow[Random.Range(0,ObjectsInRow.Length)], Positions[i].transform.position, Quaternion.identity) as GameObject;
+				InstantiatedObjectsInRow[i] = Instantiate(ObjectsInRow[Random.Range(0,ObjectsInRow.Length)], Positions[i].transform.position, Quaternion.identity);
 			}
 	
 			InstantiatedObjectsInRow[i].transform.parent = gameObject.transform;
@@ -182,7 +182,7 @@ public class Row : MonoBehaviour {
 					if(InstantiatedObjectsInRow[i].GetComponent<Row>().positionUsedByItem == false && InstantiatedObjectsInRow[i].activeInHierarchy == false) {
 						// Marking the hidden block stops later placements from reusing its place.
 						InstantiatedObjectsInRow[i].GetComponent<Row>().positionUsedByItem = true;
-						InstantiatedItems[InstantiatedItemsnumber] = Instantiate(Items[0], InstantiatedObjectsInRow[i].transform.position, Quaternion.identity) as GameObject;
+						InstantiatedItems[InstantiatedItemsnumber] = Instantiate(Items[0], InstantiatedObjectsInRow[i].transform.position, Quaternion.identity);
 						InstantiatedItems[InstantiatedItemsnumber].GetComponent<Break>().Parent = gameObject;
 						InstantiatedItems[InstantiatedItemsnumber].transform.parent = gameObject.transform;
 						InstantiatedItemsnumber ++;
@@ -194,7 +194,7 @@ public class Row : MonoBehaviour {
 				for(int i=InstantiatedObjectsInRow.Length-1; i>=0; i--) {
 					if(InstantiatedObjectsInRow[i].GetComponent<Row>().positionUsedByItem == false && InstantiatedObjectsInRow[i].activeInHierarchy == false) {
 						InstantiatedObjectsInRow[i].GetComponent<Row>().positionUsedByItem = true;
-						InstantiatedItems[InstantiatedItemsnumber] = Instantiate(Items[0], InstantiatedObjectsInRow[i].transform.position, Quaternion.identity) as GameObject;
+						InstantiatedItems[InstantiatedItemsnumber] = Instantiate(Items[0], InstantiatedObjectsInRow[i].transform.position, Quaternion.identity);
 						InstantiatedItems[InstantiatedItemsnumber].GetComponent<Break>().Parent = gameObject;
 						InstantiatedItems[InstantiatedItemsnumber].transform.parent = gameObject.transform;
 						InstantiatedItemsnumber ++;
@@ -207,7 +207,7 @@ public class Row : MonoBehaviour {
 						for(int i=0; i<InstantiatedObjectsInRow.Length; i++) {
 							if(InstantiatedObjectsInRow[i].GetComponent<Row>().positionUsedByItem == false && InstantiatedObjectsInRow[i].activeInHierarchy == false) {
 								InstantiatedObjectsInRow[i].GetComponent<Row>().positionUsedByItem = true;
-								InstantiatedItems[InstantiatedItemsnumber] = Instantiate(Items[Items.Length-1], InstantiatedObjectsInRow[i].transform.position, Quaternion.identity) as GameObject;
+								InstantiatedItems[InstantiatedItemsnumber] = Instantiate(Items[Items.Length-1], InstantiatedObjectsInRow[i].transform.position, Quaternion.identity);
 								InstantiatedItems[InstantiatedItemsnumber].GetComponent<Break>().Parent = gameObject;
 								InstantiatedItems[InstantiatedItemsnumber].transform.parent = gameObject.transform;
 								InstantiatedItemsnumber ++;
@@ -219,7 +219,7 @@ public class Row : MonoBehaviour {
 						for(int i=InstantiatedObjectsInRow.Length-1; i>=0; i--) {
 							if(InstantiatedObjectsInRow[i].GetComponent<Row>().positionUsedByItem == false && InstantiatedObjectsInRow[i].activeInHierarchy == false) {
 								InstantiatedObjectsInRow[i].GetComponent<Row>().positionUsedByItem = true;
-								InstantiatedItems[InstantiatedItemsnumber] = Instantiate(Items[Items.Length-1], InstantiatedObjectsInRow[i].transform.position, Quaternion.identity) as GameObject;
+								InstantiatedItems[InstantiatedItemsnumber] = Instantiate(Items[Items.Length-1], InstantiatedObjectsInRow[i].transform.position, Quaternion.identity);
 								InstantiatedItems[InstantiatedItemsnumber].GetComponent<Break>().Parent = gameObject;
 								InstantiatedItems[InstantiatedItemsnumber].transform.parent = gameObject.transform;
 								InstantiatedItemsnumber ++;
@@ -238,7 +238,7 @@ public class Row : MonoBehaviour {
 					InstantiatedObjectsInRow[i].GetComponent<Row>().positionUsedByItem = true;
 					// Power-ups come from index 1 to Items.Length-2, which excludes Items[0] and
 					// the last item.
-					InstantiatedItems[InstantiatedItemsnumber] = Instantiate(Items[ReturnUniqueNum(1,Items.Length-1)], InstantiatedObjectsInRow[i].transform.position, Quaternion.identity) as GameObject;
+					InstantiatedItems[InstantiatedItemsnumber] = Instantiate(Items[ReturnUniqueNum(1,Items.Length-1)], InstantiatedObjectsInRow[i].transform.position, Quaternion.identity);
 					InstantiatedItems[InstantiatedItemsnumber].transform.parent = gameObject.transform;
 					InstantiatedItems[InstantiatedItemsnumber].GetComponent<Break>().Parent = gameObject;
 					InstantiatedItemsnumber ++;
