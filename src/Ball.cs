@@ -191,7 +191,7 @@ public class Ball : MonoBehaviour {
 			}
 
 		// Only the ball that will launch next stays visible.
-		if( (GameManager.instance.NextFirstBall) != (obj) )
+		if(GameManager.instance.NextFirstBall != obj)
 		{
 			
 			obj.GetComponent<SpriteRenderer>().enabled = false;

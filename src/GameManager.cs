@@ -487,7 +487,7 @@ public class GameManager : MonoBehaviour
             }
             // The row is destroyed only if it sits below -6, so a row stopped above that stays in
             // the scene.
-            if ((rowObject.transform.position.y) < -6)
+            if (rowObject.transform.position.y < -6)
             {
                 Destroy(rowObject);
             }
@@ -820,7 +820,7 @@ public class GameManager : MonoBehaviour
         {
             AudioListener.volume = 0;
             SoundButton.sprite = SoundOff;
-            SoundButton1.sprite = SoundOff; ;
+            SoundButton1.sprite = SoundOff;
             SoundButton.color = SoundButton1.color = Color.grey;
             MusicOffLineObj.enabled = MusicOffLineObj1.enabled = true;
 
