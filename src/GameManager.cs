@@ -551,7 +551,7 @@ public class GameManager : MonoBehaviour
     }
 
     /// <summary>
-    /// Each target equals the next level's starting score in CheckForNextLevel's sibling table.
+    /// Each target equals the next level's starting score in CheckAndSetCurrentScore.
     /// Level 20 has no target, so the score can grow without unlocking anything.
     /// </summary>
     public void CheckForNextLevel()
