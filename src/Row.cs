@@ -25,7 +25,7 @@ public class Row : MonoBehaviour {
 	public SpriteRenderer SpriteColor;
 	public ParticleSystem particle;
 	public int currentYPositionNumber;
-	int randColorNum;
+	int startColorNum;
 	public int Nextcolor;
 	int divisions;
 	int numberOfObjectsInRowInstantiated;
@@ -94,37 +94,37 @@ public class Row : MonoBehaviour {
 		// HitsLeft of 5 or less sets only the start colour. Nextcolor and divisions keep whatever
 		// values they held before.
 		if(HitsLeft <= 5) {
-			randColorNum = 4;
+			startColorNum = 4;
 		}
 		else if(HitsLeft >= 6 && HitsLeft<=12) {
-			randColorNum=3;
+			startColorNum=3;
 			Nextcolor =4;
 			divisions = 15;
 		}
 		else if (HitsLeft >= 13 && HitsLeft <= 30) {
-			randColorNum = 0;
+			startColorNum = 0;
 			Nextcolor = 3;
 			divisions = 25;
 		}
 		else if(HitsLeft >= 31 && HitsLeft <=49) {
-			randColorNum =1 ;
+			startColorNum =1 ;
 			Nextcolor =0;
 			divisions = 45;
 		}
 		else if (HitsLeft>=50 && HitsLeft<=70) {
-			randColorNum = 2;
+			startColorNum = 2;
 			Nextcolor =1;
 			divisions = 65;
 		}
 		else if(HitsLeft >= 71) {
-			randColorNum = 5;
+			startColorNum = 5;
 			Nextcolor = 2;
 			divisions = 80;
 		}
 
 		// The band picks the StartColors index. For example, 20 hits start at StartColors[0], fade
 		// toward [3], with divisions 25.
-		Obstacle.color = GameManager.instance.StartColors[randColorNum];
+		Obstacle.color = GameManager.instance.StartColors[startColorNum];
 		NumberText.color = Color.black;
 	}
 	public void InstantiateObjectsInRow () {
