@@ -2,7 +2,7 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-/// <summary>The rules the jobs rest on: the level table, block numbers and colours, what rows
+/// <summary>The rules play rests on: the level table, block numbers and colours, what rows
 /// hold, and the shop's branches.</summary>
 public class RuleTests : GameTest
 {

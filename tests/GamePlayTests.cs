@@ -4,8 +4,8 @@ using PathologicalGames;
 using UnityEngine;
 using Xunit;
 
-/// <summary>One test a job of the game, driven through the example's scene as a player drives it.</summary>
-public class GameJobTests : GameTest
+/// <summary>One test for each thing the game does, driven through the example's scene as a player drives it.</summary>
+public class GamePlayTests : GameTest
 {
     [Fact]
     public void MainMenuShowsSavedCoinsAndSoundIconsFollowTheVolume()
